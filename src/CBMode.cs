@@ -1,0 +1,4 @@
+namespace MathSpeakWrite {
+	//enum for combo box mode
+	enum CBMode {Edit, Insert};
+}
