@@ -184,8 +184,8 @@ namespace MathSpeakWrite
    {
     String s = (String)strs[0];
     if (s == "@D" || s == "@d") retRDB = new DivisionRDB(sel, parent);
-    else if (s == "@N" || s == "@n") { retRDB = new NRootRDB(sel, parent); retCB = ((NRootRDB)retRDB).rad; }
-    else if (s == "@S" || s == "@s") { retRDB = new SqrtRDB(sel, parent); retCB = ((SqrtRDB)retRDB).rad; }
+    else if (s == "@N" || s == "@n") { retRDB = new NRootRDB(sel, parent); retCB = (ColorBoxRDB)((NRootRDB)retRDB).rad; }
+    else if (s == "@S" || s == "@s") { retRDB = new SqrtRDB(sel, parent); retCB = (ColorBoxRDB)((SqrtRDB)retRDB).rad; }
     else if (s == "@2")
     {
      // "@2" and "@3" apply only to a plain SymbolRDB and replace any existing exponent. Otherwise
@@ -210,7 +210,7 @@ namespace MathSpeakWrite
      //division with the selected atom as numerator
      if (sel == null)
      {
-      retRDB = new DivisionRDB(null, 0); retCB = ((DivisionRDB)retRDB).bot;
+      retRDB = new DivisionRDB(null, 0); retCB = (ColorBoxRDB)((DivisionRDB)retRDB).bot;
      }
      else
      {
@@ -224,7 +224,7 @@ namespace MathSpeakWrite
       // sel and everything after it go one level deeper, so they are counted as children of the
       // division.
       sel.listChangeParents(1, g); //level all its neighbors beneath it with it, so that move will move all
-      retCB = ((DivisionRDB)temp).bot; retRDB = temp; sel = temp;
+      retCB = (ColorBoxRDB)((DivisionRDB)temp).bot; retRDB = temp; sel = temp;
      }
     else
      retRDB = new SymbolRDB(sel, parent, s, g);
