@@ -182,6 +182,7 @@ namespace MathSpeakWrite {
 			this.Controls.Add(this.tb_Outputs);
 			this.Controls.Add(this.writingPanel);
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;
+			this.Menu = this.mainMenu4;
 			this.Name = "TrainerMainWin";
 			this.ShowInTaskbar = false;
 			this.Text = "Math Handwriting Trainer";
@@ -200,7 +201,9 @@ namespace MathSpeakWrite {
 			// dropped. PostTrain still runs.
 			saveName=null;
 			num_trained=0;
-			Close();
+			// From the chooser's Stop Training, the main window closes once the chooser's modal
+			// loop has returned.
+			BeginInvoke(new MethodInvoker(Close));
 		}
 
 		private void ClearScreen() {
@@ -213,7 +216,11 @@ namespace MathSpeakWrite {
 			QuabeBex.ClearTraining();
 			num_trained=0;
 			aSC.setupLB();
+			// The chooser ends with Hide(). Mono raises Closed at the end of a dialog whose
+			// DialogResult is left from the last one, and re-enables the owner only on Closed.
+			aSC.DialogResult=DialogResult.None;
 			aSC.ShowDialog(this);
+			Enabled=true;
 			tb_Outputs.Text="You have choosen to Train: "+aSC.selName+" with Code : "+aSC.selCode+", training reset to 0 trained";
 			saveName=aSC.selCode;
 		}
@@ -265,12 +272,13 @@ namespace MathSpeakWrite {
 			// visible owner.
 			Show();
 			aSC=new SymChooser(mathSymSD, lowerSD, upperSD, daNC, this);
-			RunTrainingDialog();
+			// Mono maps the window only after Load returns, so the chooser opens from the loop.
+			BeginInvoke(new MethodInvoker(RunTrainingDialog));
 		}
 
 
 		private void mi_Exit_Click(object sender, System.EventArgs e) {
-			Close();
+			CloseWithoutSaving();
 		}
 
 		private void b_ClearScreen_Click(object sender, System.EventArgs e) {
