@@ -111,9 +111,7 @@ namespace MathSpeakWrite
 
             if (this.rad == null || this.rad.GetType () != typeof(ColorBoxRDB))
             {
-                // The radicand placeholder uses parents, while the constructors use parents + 1.
-                // The nesting level depends on which path created the box.
-                ColorBoxRDB CBrad = new ColorBoxRDB(this, parents);
+                ColorBoxRDB CBrad = new ColorBoxRDB(this, parents + 1);
                 if (this.rad != null)
                 {
                     CBrad.next = rad;

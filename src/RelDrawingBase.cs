@@ -96,9 +96,7 @@ namespace MathSpeakWrite
   }
   public static float max(float a, float b, float c)
   {
-   // When two values tie for the top, the checks fall through to c, which can return a smaller
-   // value; for example (5, 5, 1) returns 1.
-   if (a > b && a > c) return a; else if (b > a && b > c) return b; else return c;
+   if (a >= b && a >= c) return a; else if (b >= a && b >= c) return b; else return c;
   }
   public static float min(float a, float b, float c, float d)
   {
@@ -135,9 +133,9 @@ namespace MathSpeakWrite
      al.Add(words[i]);
     else
     {
-     // Only "@x" tokens pass through as symbols; any other "@" word that is not in the lists above
-     // is dropped. Index 1 is read without a length check, so a lone "@" token reaches it.
-     if (words[i][0] == '@' && words[i][1] != 'x') continue; //all comment/command strings start with @, unless its a symbol
+     // Only "@x" tokens pass through as symbols; any other "@" word that is not in the lists above,
+     // a lone "@" included, is dropped.
+     if (words[i][0] == '@' && (words[i].Length < 2 || words[i][1] != 'x')) continue; //all comment/command strings start with @, unless its a symbol
      if (words[i].Length > 0)
      {
       curtext += words[i];

@@ -10,18 +10,18 @@ namespace MathSpeakWrite
     [Serializable()]
     public class SqrtRDB : NRootRDB
     {
-        public SqrtRDB (RelDrawingBase prev, int num_parents, RelDrawingBase next, RelDrawingBase radicand) : base(prev,num_parents,next,radicand,null)
+        public SqrtRDB (RelDrawingBase prev, int num_parents, RelDrawingBase next, RelDrawingBase radicand) : base(prev,num_parents,next,radicand,new ColorBoxRDB(null, num_parents + 4))
         {
-            // The base constructor stores a null degree and then calls toogleNeighborCBDraw, which
-            // dereferences deg.
+            // The base constructor toggles a degree box, which is replaced here by one linked back
+            // to this root.
             this.deg = new ColorBoxRDB(this, num_parents + 4);
         }
         public SqrtRDB (RelDrawingBase prev, int num_parents) : base(prev,num_parents)
         {
-            // These slots replace the ones the base constructor created. The base has already
-            // toggled its own boxes, not these.
+            // These slots replace the ones the base constructor created, so they are toggled again.
             this.rad = new ColorBoxRDB(this, num_parents + 1);
             this.deg = new ColorBoxRDB(this, num_parents + 4);
+            this.toogleNeighborCBDraw(false);
         }
 
         public override void listDraw (float x, float y, Graphics g)
