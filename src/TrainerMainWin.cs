@@ -34,6 +34,7 @@ namespace MathSpeakWrite {
 		private SymChooser aSC;
 		private string TrainingDir;
 		private string ptPath;
+		private bool closeAfterChooser;
 		/// <summary>
 		/// Required designer variable.
 		/// </summary>
@@ -203,7 +204,7 @@ namespace MathSpeakWrite {
 			num_trained=0;
 			// From the chooser's Stop Training, the main window closes once the chooser's modal
 			// loop has returned.
-			BeginInvoke(new MethodInvoker(Close));
+			if (aSC.Modal) closeAfterChooser=true; else Close();
 		}
 
 		private void ClearScreen() {
@@ -221,6 +222,7 @@ namespace MathSpeakWrite {
 			aSC.DialogResult=DialogResult.None;
 			aSC.ShowDialog(this);
 			Enabled=true;
+			if (closeAfterChooser) { Close(); return; }
 			tb_Outputs.Text="You have choosen to Train: "+aSC.selName+" with Code : "+aSC.selCode+", training reset to 0 trained";
 			saveName=aSC.selCode;
 		}
