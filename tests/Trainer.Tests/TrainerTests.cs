@@ -343,8 +343,8 @@ public class TrainerTests : IDisposable
 		Assert.Equal("PostTrain Complete", output.Text);
 	}
 
-	[Fact]
-	public void T8_CloseWithoutSavingDropsTheSamples()
+	// Adds one sample of A, then closes through the File menu's item; gives the last output.
+	string CloseWithASample(int item)
 	{
 		TextBox output = null;
 		Run(OnChooser(c => Choose(c, 0)),
@@ -353,26 +353,23 @@ public class TrainerTests : IDisposable
 				output = Get<TextBox>(m, "tb_Outputs");
 				Write(m);
 				Click(m, "b_AddSample");
-				FileMenu(m, 0);
+				FileMenu(m, item);
 			}));
+		return output.Text;
+	}
+
+	[Fact]
+	public void T8_CloseWithoutSavingDropsTheSamples()
+	{
+		Assert.Equal("PostTrain Complete", CloseWithASample(0));
 		Assert.False(File.Exists(TrainingFile("A")));
-		Assert.Equal("PostTrain Complete", output.Text);
 	}
 
 	[Fact]
 	public void T8_CloseAndSaveWritesTheSamples()
 	{
-		TextBox output = null;
-		Run(OnChooser(c => Choose(c, 0)),
-			OnMain(m =>
-			{
-				output = Get<TextBox>(m, "tb_Outputs");
-				Write(m);
-				Click(m, "b_AddSample");
-				FileMenu(m, 1);
-			}));
+		Assert.Equal("PostTrain Complete", CloseWithASample(1));
 		Assert.True(File.Exists(TrainingFile("A")));
-		Assert.Equal("PostTrain Complete", output.Text);
 	}
 
 	[Fact]
