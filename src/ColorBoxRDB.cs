@@ -82,14 +82,13 @@ namespace MathSpeakWrite
         /// <returns></returns>
         public override float lowestY(float presy)
         {
-            // With a next element, only presy and the chain's extent are compared; this box's own
-            // height is not included here.
+            // With a next element, a shown box's own bottom is compared with the chain's extent.
             if (next == null && drawSelf)
                 return presy + height;
             else if (next == null && (!drawSelf))
                 return presy;
             else
-                return Math.Max(presy, next.lowestY(presy));
+                return Math.Max(drawSelf ? presy + height : presy, next.lowestY(presy));
         }
 
         /// <summary>
@@ -122,7 +121,7 @@ namespace MathSpeakWrite
         public override float listHeightBelowDrawY()
         {
             if (next != null)
-                return Math.Max(height, next.listHeightBelowDrawY());
+                return Math.Max(drawSelf ? height : 0F, next.listHeightBelowDrawY());
             else if (drawSelf)
                 return height;
             else
@@ -170,7 +169,8 @@ namespace MathSpeakWrite
             if (wasClickedOn(x, y, click_x, click_y))
                 return this;
             else if (next != null)
-                return next.listRDBAtCoords(x + width + RelDrawingBase.hbuf, y, click_x, click_y, g);
+                // As in listDraw, only a shown box moves the next element right.
+                return next.listRDBAtCoords(drawSelf ? x + width + RelDrawingBase.hbuf : x, y, click_x, click_y, g);
             else
                 return null;
         }
