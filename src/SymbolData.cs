@@ -27,8 +27,7 @@ namespace MathSpeakWrite
 
         	/// <summary>
         	/// Each line is split at its first tab only, so a code may contain further tabs. A line
-        	/// without a tab fails at result[1] with IndexOutOfRangeException, which the
-        	/// IOException handler does not catch. The reader is never closed here.
+        	/// without a tab, a blank one included, holds no symbol and is skipped.
         	/// </summary>
         	public void ReadData (string fn)
         	{
@@ -53,6 +52,8 @@ namespace MathSpeakWrite
                         	break;
 
                     	result = line.Split(stringSeparators, 2, StringSplitOptions.None);
+                    	if (result.Length < 2)
+                        	continue;
                     	name = (string)result[0];
                     	code = (string)result[1];     
 
@@ -64,6 +65,7 @@ namespace MathSpeakWrite
                     	break;
                 	}
             	}
+            	reader.Close();
         	}
 
         	public string NameN (int n)
