@@ -420,7 +420,7 @@ namespace MathSpeakWrite
             if (match != null)
                 result += ("<m:mi>" + match + "</m:mi>");
             else
-                result += ("<m:mi>" + text + "</m:mi>");
+                result += ("<m:mi>" + System.Security.SecurityElement.Escape(text) + "</m:mi>");
 
             // Combining underline U+0332 is placed below the mi by munder.
             if (isUnderline)
@@ -804,9 +804,10 @@ namespace MathSpeakWrite
 	    //------------------------------------------------------
 	    public float strHeight(Graphics g, String s, Font normalF, Font greekF)
 	    {
-		    // The height never shrinks below its current value, so a stretched height is kept
-		    // after a re-measure.
-		    return max(normalF.Height, greekF.Height, height);
+		    // A stretched glyph keeps the height that strWidth has just measured for it; any other
+		    // symbol takes its fonts' height, so a smaller font makes it shorter.
+		    string hex = this.getHex();
+		    return max(normalF.Height, greekF.Height, (hex == "F2" || hex == "E5" || hex == "D5") ? height : 0);
 	    }
 
 	    public float strWidth(Graphics g, String s, Font normalF, Font greekF)
@@ -857,6 +858,7 @@ namespace MathSpeakWrite
                         f = new Font(greekF.Name, greekF.SizeInPoints, useStyle);
 				    
                     presx += charWidth(tochar, g, f);
+                    f.Dispose();
 
 				    // The hex marker takes exactly four characters, so the rest of the string
 				    // starts at index 4; the next text marker takes three, which leaves room for
@@ -890,6 +892,7 @@ namespace MathSpeakWrite
                 f2 = new Font(normalF.Name, normalF.SizeInPoints, useStyle);
 
 		    presx += charWidth(s[0], g, f2);
+		    f2.Dispose();
 		    
 		    // A space ends the marker's style, so a style marker only affects the word that
 		    // follows it.
@@ -947,6 +950,7 @@ namespace MathSpeakWrite
                     g.DrawString(tochar.ToString(), f, b, presx, y);
 				
                     presx += charWidth(tochar, g, f);
+                    f.Dispose();
 
                     return drawAString(g, s.Substring(4), useStyle, normalF, greekF, presx, y);
                 }
@@ -975,6 +979,7 @@ namespace MathSpeakWrite
 
             g.DrawString(s[0].ToString(), f2, b, presx, y);
             presx += charWidth(s[0], g, f2);
+            f2.Dispose();
 
             if (s[0] == ' ')
                 useStyle = FontStyle.Regular;
