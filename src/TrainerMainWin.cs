@@ -71,6 +71,8 @@ namespace MathSpeakWrite {
 			if( disposing ) {
 				if(components != null)
 					components.Dispose();
+				if(daInkCol != null)
+					daInkCol.Dispose();
 			}
 			base.Dispose( disposing );
 		}
@@ -251,6 +253,7 @@ namespace MathSpeakWrite {
 			tb_Outputs.Text="Running PostTrain";
 			ptProc=Process.Start(startInfo);
 			ptProc.WaitForExit();
+			ptProc.Dispose();
 			tb_Outputs.Text="PostTrain Complete";
 			QuabeBex.setupRecognition(TrainingDir);
 		}
@@ -299,7 +302,8 @@ namespace MathSpeakWrite {
 			else {
 				// On failure the strokes stay on screen and the count is unchanged, so the user
 				// can retry.
-				if (!QuabeBex.addToTrainingFromStrokes(daInkCol.Ink.Strokes, writingPanel.CreateGraphics(), daInkCol)) {
+				using (Graphics g=writingPanel.CreateGraphics())
+				if (!QuabeBex.addToTrainingFromStrokes(daInkCol.Ink.Strokes, g, daInkCol)) {
 					return;
 				}
 				ClearScreen();

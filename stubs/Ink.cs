@@ -28,7 +28,7 @@ namespace Microsoft.Ink
 		}
 	}
 
-	public class InkCollector
+	public class InkCollector : IDisposable
 	{
 		private Control control;
 		private Ink ink = new Ink();
@@ -48,6 +48,15 @@ namespace Microsoft.Ink
 		public Ink Ink
 		{
 			get { return ink; }
+		}
+
+		/// <summary>Stops collecting: the control's mouse and paint events are let go.</summary>
+		public void Dispose()
+		{
+			control.MouseDown -= new MouseEventHandler(OnDown);
+			control.MouseMove -= new MouseEventHandler(OnMove);
+			control.MouseUp -= new MouseEventHandler(OnUp);
+			control.Paint -= new PaintEventHandler(OnPaint);
 		}
 
 		private void OnDown(object sender, MouseEventArgs e)
