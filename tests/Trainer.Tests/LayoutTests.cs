@@ -123,6 +123,10 @@ public class LayoutTests
 		Assert.Contains("text = [+]", plus.ToString());
 		Assert.Same(head, head.listRDBAtCoords(0, 0, 1, 1, g));
 		Assert.Null(head.listRDBAtCoords(0, 0, -5, 1, g));
+		// Hidden insertion boxes take no room, so the click still finds what is drawn there.
+		head.addNeighborCBs();
+		head.toogleNeighborCBDraw(false);
+		Assert.Same(plus, head.listRDBAtCoords(0, 0, plusX + 1, 1, g));
 	}
 
 	[Fact]
@@ -243,7 +247,7 @@ public class LayoutTests
 	public void L9_SymbolTablesReadAndLookUp()
 	{
 		string file = Path.GetTempFileName();
-		File.WriteAllText(file, "alpha\t@x61\ntab\ta\tb\n");
+		File.WriteAllText(file, "alpha\t@x61\n\nno tab\ntab\ta\tb\n");
 		SymbolData sd = new SymbolData();
 		sd.ReadData(file);
 		sd.ReadData();

@@ -124,7 +124,8 @@ public class TrainerTests : IDisposable
 	{
 		return delegate
 		{
-			if (Up<SymChooser>() != null || Message() != null) return false;
+			// The main window is enabled again only once the chooser's loop has returned.
+			if (Up<SymChooser>() != null || Message() != null || !Up<TrainerMainWin>().Enabled) return false;
 			act(Up<TrainerMainWin>());
 			return true;
 		};
