@@ -154,9 +154,7 @@ namespace MathSpeakWrite
         public override void replaceRefFor(RelDrawingBase initRef, RelDrawingBase repRef)
         {
             if (initRef == null) return;
-            // The object casts force a reference comparison, so only the exact instance held in
-            // next is replaced.
-            if ((object)initRef == (object)next)
+            if (initRef == next)
             {
                 next = repRef;
                 // repRef must be non-null whenever initRef matches next, or setting its prev

@@ -54,8 +54,8 @@ namespace MathSpeakWrite
                     	result = line.Split(stringSeparators, 2, StringSplitOptions.None);
                     	if (result.Length < 2)
                         	continue;
-                    	name = (string)result[0];
-                    	code = (string)result[1];     
+                    	name = result[0];
+                    	code = result[1];     
 
                     	names.Add(name);
                     	codes.Add(code);
