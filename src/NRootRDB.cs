@@ -181,8 +181,6 @@ namespace MathSpeakWrite
 
             float seg5_x = seg4_x;
 
-            float seg5_y = seg3_y;
-
             float seg6_x = seg5_x + this.calcInsideWidth();
             float seg6_y = seg3_y;
 

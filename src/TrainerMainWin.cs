@@ -49,8 +49,7 @@ namespace MathSpeakWrite {
 			InitializeComponent();
 
 			//set the dif dialogs icon
-			Icon dalcicon = new Icon(iconPath);
-			this.Icon=dalcicon;
+			this.Icon=new Icon(iconPath);
 
 			mathSymSD=math;
 			lowerSD=lower;
