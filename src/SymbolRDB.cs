@@ -487,11 +487,8 @@ namespace MathSpeakWrite
         public bool isHex()
         {
             int index1 = text.IndexOf("@x");
-            // Both searches look for lowercase "@x", so only the lowercase hex marker is
-            // recognised.
-            int index2 = text.IndexOf("@x");
 
-            if (index1 == -1 && index2 == -1)
+            if (index1 == -1)
                 return false;
             return true;
         }
@@ -505,10 +502,6 @@ namespace MathSpeakWrite
                 return false;
             else
             {
-                // Trim returns a new string and its result is thrown away here, but this does not
-                // matter for the letter check below.
-                checkText.Trim();
-
                 for (int i = 0; i < checkText.Length; i++)
                 {
                     if (Char.IsLetter(checkText, i))
