@@ -63,7 +63,6 @@ namespace MathSpeakWrite
             SymbolsLB.Items.Clear();
             presCodes.Clear();
             presNames.Clear();
-            string prefix;
             string aName;
             // The letters come first, lower or upper case depending on the check box. The other
             // symbols always follow, so their indexes shift when the letter set changes size.
@@ -71,11 +70,11 @@ namespace MathSpeakWrite
             {
                 foreach(string n in lower.names)
                 {
-                    prefix = "[Lower Case] " + n;
-                    prefix = aNC.containsName(lower.CodeCorrespondingToName(n)) ? ("* " + prefix) : prefix;
+                    aName = "[Lower Case] " + n;
+                    aName = aNC.containsName(lower.CodeCorrespondingToName(n)) ? ("* " + aName) : aName;
                     presCodes.Add(lower.CodeCorrespondingToName(n));
                     presNames.Add(n);
-                    SymbolsLB.Items.Add(prefix);
+                    SymbolsLB.Items.Add(aName);
                 }
             } else
             {
