@@ -30,7 +30,7 @@ public class LayoutTests
 	}
 
 	[Fact]
-	public void L1_AddWithStr_BuildsEachTokenKind()
+	public void AddWithStr_BuildsEachTokenKind()
 	{
 		Assert.Equal(@"\rm{x}^{2} + \frac{\alpha}{\rm{y}}", Tex("x @2 + @x61 @O y"));
 		Assert.Equal(@"\rm{x}^{3}", Tex("x @3"));
@@ -44,20 +44,20 @@ public class LayoutTests
 	}
 
 	[Fact]
-	public void L1_ALoneAtSignIsDropped()
+	public void ALoneAtSignIsDropped()
 	{
 		Assert.Equal(@"\rm{x} \rm{y}", Tex("x @ y"));
 	}
 
 	[Fact]
-	public void L2_TexUsesTheTableAndKeepsUnknownCodes()
+	public void TexUsesTheTableAndKeepsUnknownCodes()
 	{
 		Assert.Equal(@"\alpha + \omega", Tex("@x61 + @x77"));
 		Assert.Equal("41", Tex("@x41"));
 	}
 
 	[Fact]
-	public void L3_MathMLExport()
+	public void MathMLExport()
 	{
 		Assert.Equal("<m:msup><m:mi>x</m:mi><m:mrow><m:mi>2</m:mi></m:mrow></m:msup><m:mi>+</m:mi>"
 			+ "<m:mfrac><m:mrow><m:mi>&#x03B1;</m:mi></m:mrow><m:mrow><m:mi>y</m:mi></m:mrow></m:mfrac>",
@@ -67,7 +67,7 @@ public class LayoutTests
 	}
 
 	[Fact]
-	public void L4_LayoutMeasuresAndDraws()
+	public void LayoutMeasuresAndDraws()
 	{
 		RelDrawingBase head = Build("x @2 + @x61 @O y");
 		Assert.True(head.listWidth() > head.width);
@@ -91,7 +91,7 @@ public class LayoutTests
 	}
 
 	[Fact]
-	public void L4_IntegralSumAndProductStretchOverWhatFollows()
+	public void IntegralSumAndProductStretchOverWhatFollows()
 	{
 		foreach (string code in new string[] { "@xF2", "@xE5", "@xD5" })
 		{
@@ -106,7 +106,7 @@ public class LayoutTests
 	}
 
 	[Fact]
-	public void L4_SymbolHeightIsTheTallerFontWhenTheyTie()
+	public void SymbolHeightIsTheTallerFontWhenTheyTie()
 	{
 		Assert.Equal(5, RelDrawingBase.max(5, 5, 1));
 		Assert.Equal(5, RelDrawingBase.max(1, 5, 5));
@@ -115,7 +115,7 @@ public class LayoutTests
 	}
 
 	[Fact]
-	public void L5_FindsTheElementAtAPoint()
+	public void FindsTheElementAtAPoint()
 	{
 		RelDrawingBase head = Build("x + y");
 		float plusX = head.width + RelDrawingBase.hbuf;
@@ -130,7 +130,7 @@ public class LayoutTests
 	}
 
 	[Fact]
-	public void L5_AnEmptyRootsRadicandIsAnOutlineThatAClickFinds()
+	public void AnEmptyRootsRadicandIsAnOutlineThatAClickFinds()
 	{
 		foreach (string root in new string[] { "@S", "@N" })
 		{
@@ -143,7 +143,7 @@ public class LayoutTests
 	}
 
 	[Fact]
-	public void L6_EditsRelinkTheList()
+	public void EditsRelinkTheList()
 	{
 		SymbolRDB[] ab = SymbolRDB.stringsToSymbols(new string[] { "a", "b" }, 0, g);
 		Assert.Equal(@"\rm{a} \rm{b}", ab[0].listConvertToTex());
@@ -173,7 +173,7 @@ public class LayoutTests
 	}
 
 	[Fact]
-	public void L6_InsertionBoxesComeAndGo()
+	public void InsertionBoxesComeAndGo()
 	{
 		RelDrawingBase head = Build("x + y");
 		float width = head.listWidth();
@@ -185,7 +185,7 @@ public class LayoutTests
 	}
 
 	[Fact]
-	public void L6_ARootsRadicandBoxIsOneLevelDeeper()
+	public void ARootsRadicandBoxIsOneLevelDeeper()
 	{
 		SymbolRDB x = SymbolRDB.stringsToSymbols(new string[] { "x" }, 1, g)[0];
 		NRootRDB root = new NRootRDB(null, 0, new ColorBoxRDB(null, 0), x, new ColorBoxRDB(null, 4));
@@ -198,7 +198,7 @@ public class LayoutTests
 	}
 
 	[Fact]
-	public void L6_ASquareRootOfAGivenRadicand()
+	public void ASquareRootOfAGivenRadicand()
 	{
 		SymbolRDB x = SymbolRDB.stringsToSymbols(new string[] { "x" }, 1, g)[0];
 		SqrtRDB root = new SqrtRDB(null, 0, new ColorBoxRDB(null, 0), x);
@@ -207,7 +207,7 @@ public class LayoutTests
 	}
 
 	[Fact]
-	public void L6_ChangingLevelsChangesTheFontSize()
+	public void ChangingLevelsChangesTheFontSize()
 	{
 		SymbolRDB x = (SymbolRDB)Build("x y");
 		x.listChangeParents(1, g);
@@ -217,7 +217,7 @@ public class LayoutTests
 	}
 
 	[Fact]
-	public void L7_StylesTurnOnAndOff()
+	public void StylesTurnOnAndOff()
 	{
 		SymbolRDB x = (SymbolRDB)Build("x");
 		x.makeBold(g, true);
@@ -235,7 +235,7 @@ public class LayoutTests
 	}
 
 	[Fact]
-	public void L8_SpokenNumbersBecomeNumerals()
+	public void SpokenNumbersBecomeNumerals()
 	{
 		Assert.Equal("x  equals 205", RelDrawingBase.convertTextToNumbers("x equals 2 100 5"));
 		Assert.Equal("510358711", RelDrawingBase.convertTextToNumbers("5 100 10 1000000 3 100 50 8 1000 7 100 11"));
@@ -244,7 +244,7 @@ public class LayoutTests
 	}
 
 	[Fact]
-	public void L9_SymbolTablesReadAndLookUp()
+	public void SymbolTablesReadAndLookUp()
 	{
 		string file = Path.GetTempFileName();
 		File.WriteAllText(file, "alpha\t@x61\n\nno tab\ntab\ta\tb\n");
@@ -260,7 +260,7 @@ public class LayoutTests
 	}
 
 	[Fact]
-	public void L10_AlternativesHandTheChosenNameAndCodeOn()
+	public void AlternativesHandTheChosenNameAndCodeOn()
 	{
 		SymbolData math = new SymbolData(), lower = new SymbolData();
 		math.ReadData("mathSymbols.txt");

@@ -190,7 +190,7 @@ public class TrainerTests : IDisposable
 	}
 
 	[Fact]
-	public void T1_StartOpensTheMainWindowWithTheChooserOverIt()
+	public void StartOpensTheMainWindowWithTheChooserOverIt()
 	{
 		Play(Program.Main, new Func<bool>[] { OnChooser(c =>
 		{
@@ -206,7 +206,7 @@ public class TrainerTests : IDisposable
 	}
 
 	[Fact]
-	public void T2_ChoosingASymbolNamesItInTheMainWindow()
+	public void ChoosingASymbolNamesItInTheMainWindow()
 	{
 		File.WriteAllText(TrainingFile("b"), "");
 		Run(OnChooser(c => Click(c, "TrainB")),
@@ -227,7 +227,7 @@ public class TrainerTests : IDisposable
 	}
 
 	[Fact]
-	public void T3_AddToTrainingCountsSamplesWithInk()
+	public void AddToTrainingCountsSamplesWithInk()
 	{
 		Run(OnChooser(c => Ui.Raise(Get<Button>(main, "b_AddSample"), "OnClick", EventArgs.Empty)),
 			OnMessage("Please select a symbol"),
@@ -248,7 +248,7 @@ public class TrainerTests : IDisposable
 	}
 
 	[Fact]
-	public void T4_SaveTrainingWritesTheFileAndStarsTheSymbol()
+	public void SaveTrainingWritesTheFileAndStarsTheSymbol()
 	{
 		Run(OnChooser(c => Choose(c, 1)),
 			OnMain(m => Click(m, "b_SaveTraining")),
@@ -273,7 +273,7 @@ public class TrainerTests : IDisposable
 	}
 
 	[Fact]
-	public void T5_AbortReturnsToTheChooserWithTheCountReset()
+	public void AbortReturnsToTheChooserWithTheCountReset()
 	{
 		Run(OnChooser(c => Choose(c, 2)),
 			OnMain(m =>
@@ -294,7 +294,7 @@ public class TrainerTests : IDisposable
 	}
 
 	[Fact]
-	public void T6_ClearScreenDropsTheInk()
+	public void ClearScreenDropsTheInk()
 	{
 		Run(OnChooser(c => Choose(c, 0)),
 			OnMain(m =>
@@ -309,7 +309,7 @@ public class TrainerTests : IDisposable
 	}
 
 	[Fact]
-	public void T7_DeleteSelectedRemovesTheFileAndTheStar()
+	public void DeleteSelectedRemovesTheFileAndTheStar()
 	{
 		File.WriteAllText(TrainingFile("A"), "");
 		Run(OnChooser(c =>
@@ -332,7 +332,7 @@ public class TrainerTests : IDisposable
 	}
 
 	[Fact]
-	public void T8_StopTrainingRunsPostTrainAndEnds()
+	public void StopTrainingRunsPostTrainAndEnds()
 	{
 		TextBox output = null;
 		Run(OnChooser(c =>
@@ -360,14 +360,14 @@ public class TrainerTests : IDisposable
 	}
 
 	[Fact]
-	public void T8_CloseWithoutSavingDropsTheSamples()
+	public void CloseWithoutSavingDropsTheSamples()
 	{
 		Assert.Equal("PostTrain Complete", CloseWithASample(0));
 		Assert.False(File.Exists(TrainingFile("A")));
 	}
 
 	[Fact]
-	public void T8_CloseAndSaveWritesTheSamples()
+	public void CloseAndSaveWritesTheSamples()
 	{
 		Assert.Equal("PostTrain Complete", CloseWithASample(1));
 		Assert.True(File.Exists(TrainingFile("A")));
