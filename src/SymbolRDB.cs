@@ -486,9 +486,9 @@ namespace MathSpeakWrite
 
         public bool isHex()
         {
-            int index1 = text.IndexOf("@x");
+            int index = text.IndexOf("@x");
 
-            if (index1 == -1)
+            if (index == -1)
                 return false;
             return true;
         }
